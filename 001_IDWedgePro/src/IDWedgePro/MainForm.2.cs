@@ -1,10 +1,6 @@
-using CyUSB;
 using Microsoft.Win32;
-using NLcpfw_wrapper;
 using MMM.Readers;
 using MMM.Readers.FullPage;
-using OpenCvSharp;
-using OpenCvSharp.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -12,7 +8,6 @@ using System.Data;
 using System.Windows.Forms;
 using Ekc.Comp;
 using System.Configuration;
-using Upd.Comp;
 using System.Runtime.Remoting;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
@@ -351,6 +346,7 @@ namespace IDWedgePro
                                     
                                 }
                                 picImage.Image = licenseImage;
+                                picImage2.Image = licenseImage;
                                 picImage2.SendToBack();
                             }
 
@@ -590,20 +586,7 @@ namespace IDWedgePro
                     this.Invoke(new EventHandler(SetFields));
                 }
 
-                if (keyboardServiceEnabled && this.selectedFormulas != null && this.selectedFormulas.Count > 0)
-                {
-                    // get driver license formula;
-                    FormulaBO formula = this.selectedFormulas.FirstOrDefault(fm => fm.CardTypeID == (int)IdCardTypes.DriverLicense && !string.IsNullOrEmpty(fm.Formula));
-                    if (formula != null && formula.Enabled == true)
-                    {
-                        Formula frm = new Formula();
-                        // The dictionary indexer throws if any of these keys is absent. The catch
-                        // below turns that into the "Invalid Barcode or Formula Problem" message.
-                        Memo = frm.HandleDriverLicenseFormula(fields["FirstName"], fields["LastName"], fields["MidName"], fields["Title"], fields["Address"], fields["Address2"], fields["City"], fields["State"], fields["Country"],
-                                fields["Zipcode"], fields["ID"], fields["Exp"], fields["DOB"], fields["Ht"], fields["Eye"], fields["Sex"], serialNumber, fields["Issued"], fields["Class"], fields["Hair"], fields["Wt"], fields["Endors"], fields["Restrict"], fields["Rank"], serialNumber, fields["Race"], "", userID, formula.Formula);
-                        CustomSendKeys(Memo, formula.InstantOutput);
-                    }
-                }
+                SendFormula(CardType.DriverLicense, (frm, formula) => DriverLicenseFormulaOutput(frm, formula, ""));
                 // When the data file is meant to be saved after the photo, saving is left to that
                 // step.
                 if (SaveDataFile && !SaveDataFileAfterPhoto)

@@ -1,4 +1,3 @@
-using idodecode;
 using System;
 using System.Configuration;
 using System.Data.SqlServerCe;
@@ -11,10 +10,6 @@ using System.Runtime.InteropServices;
 using System.ServiceModel.Dispatcher;
 using System.Text;
 using System.Windows.Forms;
-using eKaddyConnect;
-using r01_01;
-using U7BarcodeParserLib;
-using Identidad;
 
 using System.Linq;
 using System.ServiceModel.Security;
@@ -236,6 +231,7 @@ namespace IDWedgePro
             // control surface is wiped as well.
             this.picImage.CreateGraphics().Clear(System.Drawing.Color.White);
             this.picImage.Image = null;
+            this.picImage2.Image = null;
             this.CroppedImage1 = null;
             this.picImageFace.CreateGraphics().Clear(System.Drawing.Color.White);
             this.picImageFace.Image = null;
@@ -436,6 +432,7 @@ namespace IDWedgePro
                 {
                     // Image.FromFile keeps the file locked until the image is disposed.
                     this.picImage.Image = System.Drawing.Image.FromFile(openFileDialog.FileName);
+                    this.picImage2.Image = this.picImage.Image;
                     _imageName = openFileDialog.SafeFileName;
                 }
             }
@@ -482,7 +479,7 @@ namespace IDWedgePro
                 {
                     // Create the folder if it does not exist
                     if (!Directory.Exists(folderPath)) { Directory.CreateDirectory(folderPath); }
-                    String path = folderPath + "\\";
+                    String path = folderPath + Path.DirectorySeparatorChar;
                     String filename = "";
                     // Face images get a "Face" marker in their names so they do not clash with the
                     // card scan saved in the same second.
@@ -634,6 +631,7 @@ namespace IDWedgePro
                         ProcessDataSave(path);
                     }
 
+                    if (isFaceImage) { ImgFace = path; } else { ImgLicense = path; }
                     return path;
                 }
                 catch (Exception error)
