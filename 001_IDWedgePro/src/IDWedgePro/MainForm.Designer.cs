@@ -654,7 +654,7 @@ namespace IDWedgePro
             // 
             this.labUSBState.AutoSize = true;
             this.labUSBState.BackColor = System.Drawing.Color.Red;
-            this.labUSBState.Location = new System.Drawing.Point(780, 250);
+            this.labUSBState.Location = new System.Drawing.Point(780, 262);
             this.labUSBState.Name = "labUSBState";
             this.labUSBState.Text = "Disconnected";
             // 
@@ -662,21 +662,21 @@ namespace IDWedgePro
             // 
             this.labState.AutoSize = true;
             this.labState.BackColor = System.Drawing.Color.Red;
-            this.labState.Location = new System.Drawing.Point(780, 276);
+            this.labState.Location = new System.Drawing.Point(780, 288);
             this.labState.Name = "labState";
             this.labState.Text = "Disconnected";
             // 
             // labCOM
             // 
             this.labCOM.AutoSize = true;
-            this.labCOM.Location = new System.Drawing.Point(780, 302);
+            this.labCOM.Location = new System.Drawing.Point(780, 314);
             this.labCOM.Name = "labCOM";
             this.labCOM.Text = "";
             // 
             // labBaud
             // 
             this.labBaud.AutoSize = true;
-            this.labBaud.Location = new System.Drawing.Point(860, 302);
+            this.labBaud.Location = new System.Drawing.Point(860, 314);
             this.labBaud.Name = "labBaud";
             this.labBaud.Text = "";
             // 
