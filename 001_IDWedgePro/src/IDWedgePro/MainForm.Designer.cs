@@ -676,7 +676,7 @@ namespace IDWedgePro
             // labBaud
             // 
             this.labBaud.AutoSize = true;
-            this.labBaud.Location = new System.Drawing.Point(860, 314);
+            this.labBaud.Location = new System.Drawing.Point(780, 340);
             this.labBaud.Name = "labBaud";
             this.labBaud.Text = "";
             // 
