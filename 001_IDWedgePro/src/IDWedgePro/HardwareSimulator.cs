@@ -117,7 +117,7 @@ namespace IDWedgePro
 
         #region Private Methods
 
-        private byte[] HexStringToByteArray(string s)
+        internal static byte[] HexStringToByteArray(string s)
         {
             s = s.Replace(" ", "");
             byte[] buffer = new byte[s.Length / 2];

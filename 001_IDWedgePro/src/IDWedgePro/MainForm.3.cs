@@ -237,6 +237,14 @@ namespace IDWedgePro
             SetFields(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// A demo or unlicensed run, served by the trial parsing libraries.
+        /// </summary>
+        private bool InTrial
+        {
+            get { return isDemoDriverLicense || myUserID == 0; }
+        }
+
         private static string Setting(string key)
         {
             return ConfigurationManager.AppSettings[key] ?? "";
@@ -441,7 +449,7 @@ namespace IDWedgePro
                     SendFormula(CardType.OneDBarcode, (frm, formula) => frm.Handle1DBarcodeFormula(OneDimBarcode, serialNumber, userID, formula));
                     return;
                 }
-                bool trial = isDemoDriverLicense || myUserID == 0;
+                bool trial = InTrial;
                 Type magstripe = trial ? typeof(MagLibTest.Magstripe) : typeof(MagDLL.Magstripe);
                 if (option != 3)
                 {
@@ -565,13 +573,9 @@ namespace IDWedgePro
         /// </summary>
         private Dictionary<string, string> QlmParseAndFill(string hex)
         {
-            byte[] data = new byte[hex.Length / 2];
-            for (int i = 0; i < data.Length; i++)
-            {
-                data[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
-            }
+            byte[] data = HardwareSimulator.HexStringToByteArray(hex);
             Type library;
-            if (this.isDemoDriverLicense || myUserID == 0)
+            if (InTrial)
             {
                 new PdfLibTest.Barcode().Parse417(data);
                 library = typeof(PdfLibTest.Barcode);
