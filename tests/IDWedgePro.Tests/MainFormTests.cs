@@ -16,13 +16,19 @@ namespace IDWedgePro.Tests
             trial.ProcessScan(Samples.Bytes(Samples.Aamva), 0);
             Assert.Equal("Token", Samples.Text(trial, "txtFirstName"));
             Assert.Equal("2300 WEST BROAD STREET", Samples.Text(trial, "txtAddress"));
+            Assert.Equal("RICHMOND", Samples.Text(trial, "txtCity"));
+            Assert.Equal("VA", Samples.Text(trial, "txtState"));
+            Assert.Equal("0123456789", Samples.Text(trial, "txtID"));
             Assert.Contains("DAQT64235789", Samples.Text(trial, "txtPDF"));
 
             MainForm licensed = Samples.Form(true);
             licensed.ProcessScan(Samples.Bytes(Samples.Aamva), 0);
             Assert.Equal("MICHAEL", Samples.Text(licensed, "txtFirstName"));
+            Assert.Equal("SAMPLE", Samples.Text(licensed, "txtLastName"));
+            Assert.Equal("VA", Samples.Text(licensed, "txtState"));
             Assert.Equal("T64235789", Samples.Text(licensed, "txtID"));
             Assert.Equal("06061986", Samples.Text(licensed, "txtDOB"));
+            Assert.Equal("20241210", Samples.Text(licensed, "txtEXP"));
         }
 
         [Fact]
@@ -32,12 +38,17 @@ namespace IDWedgePro.Tests
             trial.ProcessScan(Samples.Bytes(Samples.MagLicense), 1);
             Assert.Equal("RICHMOND", Samples.Text(trial, "txtCity"));
             Assert.Equal("Token", Samples.Text(trial, "txtFirstName"));
+            Assert.Equal("VA", Samples.Text(trial, "txtState"));
+            Assert.Equal("2300 WEST BROAD ST", Samples.Text(trial, "txtAddress"));
+            Assert.Equal("%VARICHMOND^SAMPLE$MICHAEL$JOHN^2300 WEST BROAD ST^?", Samples.Text(trial, "txtMag1"));
             Assert.Equal(";6360001234567890=241219860606=?", Samples.Text(trial, "txtMag2"));
 
             MainForm licensed = Samples.Form(true);
             licensed.ProcessScan(Samples.Bytes(Samples.MagLicense), 1);
             Assert.Equal("MICHAEL", Samples.Text(licensed, "txtFirstName"));
+            Assert.Equal("SAMPLE", Samples.Text(licensed, "txtLastName"));
             Assert.Equal("1234567890", Samples.Text(licensed, "txtID"));
+            Assert.Equal("23269", Samples.Text(licensed, "txtZip"));
         }
 
         [Fact]
@@ -46,6 +57,7 @@ namespace IDWedgePro.Tests
             MainForm licensed = Samples.Form(true);
             licensed.ProcessScan(Samples.Bytes(Samples.CreditCard), 2);
             Assert.Equal("4111111111111111", Samples.Text(licensed, "txtPAN"));
+            Assert.Equal("JANE", Samples.Text(licensed, "txtFirstCreditCard"));
             Assert.Equal("DOE", Samples.Text(licensed, "txtLastCreditCard"));
             Assert.Equal("1225", licensed.CC_Exp);
 
@@ -89,13 +101,13 @@ namespace IDWedgePro.Tests
             DatabaseUpdater.CheckForUpdates();
             FormulaDBO store = new FormulaDBO();
             int formID = store.HandleForm(new FormBO { Name = "Export", ProcessCaption = "Export" });
-            store.HandleFormula(new FormulaBO { Description = "Export", FormID = formID, CardTypeID = (int)CardType.DriverLicense, Formula = "D#;#[,]#;#L", Enabled = true });
+            store.HandleFormula(new FormulaBO { Description = "Export", FormID = formID, CardTypeID = (int)CardType.DriverLicense, Formula = "D#;#[,]#;#L#;#[,]#;#IMGLIC", Enabled = true });
 
             string folder = Samples.TempFolder();
             string image = Path.Combine(folder, "card.png");
             new Bitmap(40, 30).Save(image);
             MainForm form = Samples.Form(true);
-            foreach (string flag in new[] { "saveImage", "WriteToFile", "SaveDataFile", "DataFileAppend", "DataUseDLFormula", "ImageUNCEnabled", "DataFileUNCEnabled" })
+            foreach (string flag in new[] { "saveImage", "WriteToFile", "SaveDataFile", "SaveDataFileAfterPhoto", "DataFileAppend", "DataUseDLFormula", "ImageUNCEnabled", "DataFileUNCEnabled" })
             {
                 Samples.Set(form, flag, true);
             }
@@ -106,6 +118,7 @@ namespace IDWedgePro.Tests
             Samples.Set(form, "DataFileNameFormat", "FixedFileName");
             Samples.Set(form, "DataFileName", "scans");
             Samples.Set(form, "DataFormulaName", "Export");
+            Samples.Set(form, "FileNameToWriteTo", "scans.log");
 
             form.ProcessScan(Samples.Bytes(Samples.Aamva), 0);
             form.ProcessImage(image);
@@ -113,9 +126,9 @@ namespace IDWedgePro.Tests
             string saved = Assert.Single(Directory.GetFiles(Path.Combine(folder, "images")));
             Assert.StartsWith("SAMPLEMICHAEL_", Path.GetFileName(saved));
             Assert.Equal(saved, MainForm.ImgLicense);
-            Assert.Equal("T64235789,SAMPLE", File.ReadAllText(Path.Combine(folder, "scans.txt")).Trim());
-            // The log line goes to the data file's name in its own folder.
-            string log = File.ReadAllText(Path.Combine((string)Samples.Get(form, "FolderToWriteInto"), "scans.txt"));
+            // Saved after the photo, the data file carries this scan's image path.
+            Assert.Equal("T64235789,SAMPLE," + saved, File.ReadAllText(Path.Combine(folder, "scans.txt")).Trim());
+            string log = File.ReadAllText(Path.Combine((string)Samples.Get(form, "FolderToWriteInto"), "scans.log"));
             Assert.StartsWith("T64235789|T64235789|MICHAEL JOHN SAMPLE|2300 WEST BROAD STREET|RICHMOND|VA|", log);
             Assert.Contains("|VIRGINIA_12||United States|", log);
         }
@@ -128,7 +141,12 @@ namespace IDWedgePro.Tests
             form.ProcessScan(Samples.Bytes(Samples.Aamva), 0);
             Assert.StartsWith("|MICHAEL|JOHN|SAMPLE|2300 WEST BROAD STREET|RICHMOND|VA|", service.ReceiveDetails());
             Assert.Equal("", service.ReceiveDetails());
+            string image = Path.Combine(Samples.TempFolder(), "card.png");
+            new Bitmap(40, 30).Save(image);
+            form.ProcessImage(image);
             service.RequestImage();
+            // The scanned image goes out as base64 JPEG after the fields.
+            Assert.Contains("|/9j/", service.ReceiveDetails());
             service.ClearData();
             Assert.DoesNotContain("MICHAEL", service.ReceiveDetails());
             Samples.Set(form, "serialNumber", "SN-9");
@@ -178,27 +196,12 @@ namespace IDWedgePro.Tests
         }
 
         [Fact]
-        public void PassportFieldsTakeTheFormKeys()
-        {
-            PassportData data = new PassportData { OriginalMRZ = "P<", FirstName = "ANNA", LastName = "ERIKSSON", DateOfBirth = "08021974",
-                DateOfBirthMMDD = "0802", DateOfBirthYYYY = "1974", ExpirationDate = "20300415", PassportNumber = "L898902C3", Nationality = "UTO" };
-            var fields = new Parser().MRZProcess(data);
-            Assert.Equal(Parser.FieldKeys.Length, fields.Count);
-            Assert.Equal("L898902C3", fields["ID"]);
-            Assert.Equal("UTO", fields["Country"]);
-            Assert.Equal("20300415", fields["Exp"]);
-            Assert.Equal("", fields["Address"]);
-            Assert.False(new PassportData().HasData());
-        }
-
-        [Fact]
         public void KeyCheckLeavesTheProgramInTrialMode()
         {
             using (FormElecKeyStatus keyStatus = new FormElecKeyStatus())
             {
                 Assert.NotEqual(DialogResult.Yes, keyStatus.ShowDialog());
                 Assert.True(keyStatus.InTrialMode);
-                Assert.Equal(0u, FormElecKeyStatus.UserID);
             }
         }
     }

@@ -586,7 +586,20 @@ namespace IDWedgePro
                     this.Invoke(new EventHandler(SetFields));
                 }
 
-                SendFormula(CardType.DriverLicense, (frm, formula) => DriverLicenseFormulaOutput(frm, formula, ""));
+                if (keyboardServiceEnabled && this.selectedFormulas != null && this.selectedFormulas.Count > 0)
+                {
+                    // get driver license formula;
+                    FormulaBO formula = this.selectedFormulas.FirstOrDefault(fm => fm.CardTypeID == (int)CardType.DriverLicense && !string.IsNullOrEmpty(fm.Formula));
+                    if (formula != null && formula.Enabled == true)
+                    {
+                        Formula frm = new Formula();
+                        // The dictionary indexer throws if any of these keys is absent. The catch
+                        // below turns that into the "Invalid Barcode or Formula Problem" message.
+                        Memo = frm.HandleDriverLicenseFormula(fields["FirstName"], fields["LastName"], fields["MidName"], fields["Title"], fields["Address"], fields["Address2"], fields["City"], fields["State"], fields["Country"],
+                                fields["Zipcode"], fields["ID"], fields["Exp"], fields["DOB"], fields["Ht"], fields["Eye"], fields["Sex"], serialNumber, fields["Issued"], fields["Class"], fields["Hair"], fields["Wt"], fields["Endors"], fields["Restrict"], fields["Rank"], serialNumber, fields["Race"], "", userID, formula.Formula);
+                        CustomSendKeys(Memo, formula.InstantOutput);
+                    }
+                }
                 // When the data file is meant to be saved after the photo, saving is left to that
                 // step.
                 if (SaveDataFile && !SaveDataFileAfterPhoto)

@@ -624,6 +624,7 @@ namespace IDWedgePro
                             }
                         }
                     }
+                    if (isFaceImage) { ImgFace = path; } else { ImgLicense = path; }
                     // The data file is written here only when it is set to come after the photo,
                     // and then it carries the saved image path.
                     if (SaveDataFile && !isFaceImage && SaveDataFileAfterPhoto)
@@ -631,7 +632,6 @@ namespace IDWedgePro
                         ProcessDataSave(path);
                     }
 
-                    if (isFaceImage) { ImgFace = path; } else { ImgLicense = path; }
                     return path;
                 }
                 catch (Exception error)
