@@ -174,6 +174,7 @@ namespace MagLibTest {
 				Problem = 2;
 				return (Problem);
 			}
+			Problem = 0;
 			// The prefix tests are separate ifs, not else-ifs, so overlapping prefixes all run and
 			// the last match sets stateP_DL. Each parse helper resets Problem to 0 before
 			// returning it, so bits ORed in by an earlier helper can be cleared by a later one.
@@ -829,7 +830,7 @@ namespace MagLibTest {
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]		public static int Check_Valid_DL_swipe(byte[] buf2_b) {
 			// 5 means the prefix is unknown. Later matches overwrite earlier ones: 0 for licence
-			// and selected card prefixes, 2 for ";34"/";37", 3 for any ";4", 4 for ";51"–";55". A
+			// and selected card prefixes, 2 for ";34"/";37", 3 for any other ";4", 4 for ";51"–";55". A
 			// length under 10 overrides them all with 1. The whole buffer is read, so it should
 			// start at track 2's ';'.
 			Problem = 5;
@@ -879,8 +880,8 @@ namespace MagLibTest {
 			if (all_data.StartsWith(";37")) {
 				Problem = 2;
 			}
-			// This also matches ";4290", ";4381" and ";4382" above, so those end up as 3, not 0.
-			if (all_data.StartsWith(";4")) {
+			// ";4290", ";4381" and ";4382" above keep their 0.
+			if (all_data.StartsWith(";4") && Problem != 0) {
 				Problem = 3;
 			}
 			if (all_data.StartsWith(";51")) {

@@ -1,12 +1,13 @@
+using System;
 using Xunit;
 
 namespace IDWedgePro.Tests
 {
     public class FormulaTests
     {
-        private static string License(string formula)
+        private static string License(string formula, string first = "MICHAEL")
         {
-            return new Formula().HandleDriverLicenseFormula("MICHAEL", "SAMPLE", "JOHN", "", "2300 WEST BROAD ST", "", "RICHMOND", "VA",
+            return new Formula().HandleDriverLicenseFormula(first, "SAMPLE", "JOHN", "", "2300 WEST BROAD ST", "", "RICHMOND", "VA",
                 "USA", "23269", "T64235789", "20241210", "06061986", "068 in", "BRO", "M", "SN1", "20160606", "D", "BRO", "180",
                 "NONE", "B", "", "SN1", "", "photo.jpg", "7", formula);
         }
@@ -15,12 +16,15 @@ namespace IDWedgePro.Tests
         public void DriverLicenseFormulaBuildsTheOutput()
         {
             Assert.Equal("Michael Sample{TAB}VirginiaDStart2DEnd5789", License("F FU#;#[ ]#;#L FU#;#{TAB}#;#SLNG#;#\"Delay 2 Secs\"#;#D R4"));
+            // A month-first date format is no substring command.
+            Assert.Equal(DateTime.Now.ToString("MM/dd/yyyy"), License("DTF MM/dd/yyyy"));
         }
 
         [Fact]
         public void FieldCommandsCutCaseAndClean()
         {
             Assert.Equal("mic", License("F LC L3"));
+            Assert.Equal("Mary Ann", License("F FU", " MARY  ANN "));
             Assert.Equal("423", License("D M2,3"));
             Assert.Equal("", License("V NU"));
             Assert.Equal("068in", License("H SD"));

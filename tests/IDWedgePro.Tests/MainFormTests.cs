@@ -49,6 +49,9 @@ namespace IDWedgePro.Tests
             Assert.Equal("SAMPLE", Samples.Text(licensed, "txtLastName"));
             Assert.Equal("1234567890", Samples.Text(licensed, "txtID"));
             Assert.Equal("23269", Samples.Text(licensed, "txtZip"));
+            // A health card's sex follows the service code, before the birth date.
+            licensed.ProcessScan(Samples.Bytes("%B6100541234567890^DOE/JANE^2612520219900315?;6100541234567890=2612?"), 1);
+            Assert.Equal("F", Samples.Text(licensed, "txtSex"));
         }
 
         [Fact]
@@ -177,6 +180,8 @@ namespace IDWedgePro.Tests
             data = (PassportData)Samples.Get(form, "ppData");
             Assert.Equal("2007", data.DateOfBirthYYYY);
             Assert.Equal("19850415", data.ExpirationDate);
+            Samples.Call(form, "DataCallback", DataType.CODELINE_ICAO, Passport(24, 30));
+            Assert.Equal("2024", ((PassportData)Samples.Get(form, "ppData")).DateOfBirthYYYY);
         }
 
         [Fact]

@@ -16,13 +16,13 @@ namespace IDWedgePro
         public static BasicCredentials GetUserNameandPassword(bool isData)
         {
             string datasource = new DirectoryInfo(Application.StartupPath).FullName + "\\IDScanner.sdf";
+            BasicCredentials FolderCredentials = new BasicCredentials();
             // The connection string needs the extra part from PinHandler.GetBpVal, or opening the
             // file fails.
-            SqlCeConnection cn = new SqlCeConnection("DataSource=" + datasource + ";" + PinHandler.GetBpVal());
-            cn.Open();
-            BasicCredentials FolderCredentials = new BasicCredentials();
+            using(SqlCeConnection cn = new SqlCeConnection("DataSource=" + datasource + ";" + PinHandler.GetBpVal()))
             using(SqlCeCommand cmd = cn.CreateCommand())
             {
+                cn.Open();
                 if(isData)
                 {
                     cmd.CommandText = "SELECT UNCUserNameData,UNCPasswordData FROM UNCLogin";

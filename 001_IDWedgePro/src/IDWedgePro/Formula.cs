@@ -166,10 +166,10 @@ namespace IDWedgePro
                 // Name sensitive case, not allowing anyones name to not be capitalized.
                 else if (middle.Equals("FU"))
                 {
-                    // Split on single spaces keeps empty entries, so two spaces in a row give an
-                    // empty word and indexing its first character throws. Names of six or more
-                    // words fall through every branch and keep their original case.
-                    string[] names = value.Split(' ');
+                    // Empty words from repeated, leading or trailing spaces are dropped, so the
+                    // words are joined again with single spaces. Names of six or more words fall
+                    // through every branch and keep their original case.
+                    string[] names = value.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                     int count = names.Length;
 
@@ -380,7 +380,7 @@ namespace IDWedgePro
                     h4 = myTime[0];
                     mn = myTime[1];
                     ss = myTime[2];
-                    // The hour is 24-hour, so 15 gives "03" PM, 12 stays "12" PM and 0 stays "00"
+                    // The hour is 24-hour, so 15 gives "03" PM, 12 stays "12" PM and 0 gives "12"
                     // AM.
                     x = int.Parse(h4);
                     if (x > 12)
@@ -400,7 +400,7 @@ namespace IDWedgePro
                     if (x < 12)
                     {
                         ap = "AM";
-                        hh = h4;
+                        hh = x == 0 ? "12" : h4;
                     }
                     // Codes are tested in turn and none match each other, so at most one changes
                     // the value; an unknown code leaves the full sortable timestamp as the value.
@@ -639,9 +639,12 @@ namespace IDWedgePro
                 // Don't append empty values
                 if (!string.IsNullOrEmpty(value))
                 {
-                    // Field commands run before system fields, so a DTF or DZF item's format is
-                    // taken from middle, not applied to field text.
-                    value = HandleFieldProcessing(value, middle, end, extra);
+                    // Field commands run before system fields; a DTF item's middle is its date
+                    // format, so it skips them.
+                    if (!start.Equals("DTF"))
+                    {
+                        value = HandleFieldProcessing(value, middle, end, extra);
+                    }
 
                     value = HandleSystemFields(value, start, middle, userID, serialNumber);
 
@@ -766,7 +769,10 @@ namespace IDWedgePro
                 // Don't append empty values
                 if (!string.IsNullOrEmpty(value))
                 {
-                    value = HandleFieldProcessing(value, middle, end, extra);
+                    if (!start.Equals("DTF"))
+                    {
+                        value = HandleFieldProcessing(value, middle, end, extra);
+                    }
 
                     value = HandleSystemFields(value, start, middle, userID, serialNumber);
 
@@ -855,7 +861,10 @@ namespace IDWedgePro
                 // Don't append empty values
                 if (!string.IsNullOrEmpty(value))
                 {
-                    value = HandleFieldProcessing(value, middle, end, extra);
+                    if (!start.Equals("DTF"))
+                    {
+                        value = HandleFieldProcessing(value, middle, end, extra);
+                    }
 
                     value = HandleSystemFields(value, start, middle, userID, serialNumber);
 
@@ -961,7 +970,10 @@ namespace IDWedgePro
                 // Don't append empty values
                 if (!string.IsNullOrEmpty(value))
                 {
-                    value = HandleFieldProcessing(value, middle, end, extra);
+                    if (!start.Equals("DTF"))
+                    {
+                        value = HandleFieldProcessing(value, middle, end, extra);
+                    }
 
                     value = HandleSystemFields(value, start, middle, userID, serialNumber);
 

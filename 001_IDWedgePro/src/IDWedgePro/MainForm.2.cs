@@ -429,8 +429,8 @@ namespace IDWedgePro
 
                                     // The MRZ year has two digits, so a century is prefixed: 85
                                     // gives "1985", and 7 is padded to "07" and gives "2007".
-                                    // Birth years above 23 are read as 19xx.
-                                    if (codelineData1.DateOfBirth.Year > 23)
+                                    // Birth years after this year's two digits are read as 19xx.
+                                    if (codelineData1.DateOfBirth.Year > DateTime.Now.Year % 100)
                                         xyear = "19" + xyear;
                                     else
                                         xyear = "20" + xyear;

@@ -51,11 +51,12 @@ namespace IDWedgePro
             {
                 System.Drawing.Bitmap bitmap2 = new System.Drawing.Bitmap(Width, Height, Pfmt);
                 System.Drawing.Imaging.BitmapData bitmapdata = bitmap2.LockBits(new System.Drawing.Rectangle(0, 0, Width, Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, Pfmt);
-                // The write assumes the rows are packed with no padding, so Stride must equal
-                // Width times bytes per pixel. For 24bpp, GDI+ pads each row to four bytes. For
-                // example, Width 5 needs 15 bytes per row but the stride is 16, so rows drift out
-                // of step.
+                // GDI+ pads each row to four bytes, so after each row's bytes the pointer skips
+                // the padding. For example, Width 5 at 24bpp has 15 bytes per row and a stride
+                // of 16.
                 byte* ptr = (byte*)bitmapdata.Scan0.ToPointer();
+                int rowBytes = Width * System.Drawing.Image.GetPixelFormatSize(Pfmt) / 8;
+                int written = 0;
                 // Copies DataBuf, which holds TotalPixSize / BufSz chunks of BufSz bytes each,
                 // into the locked bitmap with each byte pair swapped. Only odd j does work, and it
                 // writes buffer[j] and then buffer[j-1]. If BufSz is odd, its last byte is
@@ -71,8 +72,10 @@ namespace IDWedgePro
                         {
                             *ptr = this.DataBuf[i][j];
                             ptr++;
+                            if (++written % rowBytes == 0) { ptr += bitmapdata.Stride - rowBytes; }
                             *ptr = this.DataBuf[i][j - 1];
                             ptr++;
+                            if (++written % rowBytes == 0) { ptr += bitmapdata.Stride - rowBytes; }
                         }
                     }
                 }
@@ -97,7 +100,10 @@ namespace IDWedgePro
                 // The slider value is a percentage that becomes a scale factor. For example, val
                 // 150 gives 1.5f. The adjustment always starts from the untouched picImage2 image,
                 // so repeated adjustments do not build on each other.
+                System.Drawing.Image adjusted = this.picImage.Image;
                 this.picImage.Image = this.AdjustBrightness(this.picImage2.Image, (float)(val / 100.0));
+                // The copy made by the last adjustment is no longer shown.
+                if (adjusted != null && adjusted != this.picImage2.Image) { adjusted.Dispose(); }
                 // The adjusted copy is shown in picImage in front, while picImage2 keeps the
                 // source image behind it.
                 this.picImage.BringToFront();
@@ -176,6 +182,7 @@ namespace IDWedgePro
             {
                 graphics.DrawImage(image, destPoints, srcRect, System.Drawing.GraphicsUnit.Pixel, imageAttributes);
             }
+            imageAttributes.Dispose();
             return bitmap;
         }
 
@@ -229,11 +236,11 @@ namespace IDWedgePro
             this.txtCountry.Clear();
             // The box is painted white before its Image is cleared, so any drawing left on the
             // control surface is wiped as well.
-            this.picImage.CreateGraphics().Clear(System.Drawing.Color.White);
+            using (System.Drawing.Graphics graphics = this.picImage.CreateGraphics()) { graphics.Clear(System.Drawing.Color.White); }
             this.picImage.Image = null;
             this.picImage2.Image = null;
             this.CroppedImage1 = null;
-            this.picImageFace.CreateGraphics().Clear(System.Drawing.Color.White);
+            using (System.Drawing.Graphics graphics = this.picImageFace.CreateGraphics()) { graphics.Clear(System.Drawing.Color.White); }
             this.picImageFace.Image = null;
             // Parsed fields are replaced with a new empty dictionary, not null. The writers below
             // check Count > 0 or ContainsKey before they build names.
@@ -281,12 +288,12 @@ namespace IDWedgePro
                 if (m_hPort == System.IntPtr.Zero)
                 {
                     m_hPort = OpenReader();
-                    // The callback is registered only for a valid handle. The setup command below
-                    // is still sent even when the open failed.
-                    if (m_hPort != IntPtr.Zero)
+                    // An open that gives no handle has failed: the catch below shows it.
+                    if (m_hPort == IntPtr.Zero)
                     {
-                        RegisterCallBack(true);
+                        throw new IOException("No reader handle");
                     }
+                    RegisterCallBack(true);
                     byte[] cmdBytes = new byte[10] { 0x7E, 0x00, 0x00, 0x05, 0x33, 0x48, 0x30, 0x33, 0x30, 0xB2 };
                     SendBytes(cmdBytes);
                     scannerModel = "FM430";
@@ -319,8 +326,10 @@ namespace IDWedgePro
                 {
                     // The serial settings are mirrored into the registry under
                     // HKCU\Software\M280DEMO. This happens only if that key already exists. If the
-                    // Software key cannot be opened, the chained call throws.
-                    Microsoft.Win32.RegistryKey rKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", true).OpenSubKey("M280DEMO", true);
+                    // Software key cannot be opened, the next call throws.
+                    Microsoft.Win32.RegistryKey software = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", true);
+                    Microsoft.Win32.RegistryKey rKey = software.OpenSubKey("M280DEMO", true);
+                    software.Close();
                     if (rKey != null)
                     {
                         rKey.SetValue("Port", comPort);
@@ -430,8 +439,12 @@ namespace IDWedgePro
                 openFileDialog.InitialDirectory = folderPath;
                 if (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    // Image.FromFile keeps the file locked until the image is disposed.
-                    this.picImage.Image = System.Drawing.Image.FromFile(openFileDialog.FileName);
+                    // The image is copied and the file's image disposed, so the file is not kept
+                    // locked.
+                    using (System.Drawing.Image file = System.Drawing.Image.FromFile(openFileDialog.FileName))
+                    {
+                        this.picImage.Image = new System.Drawing.Bitmap(file);
+                    }
                     this.picImage2.Image = this.picImage.Image;
                     _imageName = openFileDialog.SafeFileName;
                 }
@@ -447,26 +460,25 @@ namespace IDWedgePro
 
         private String saveJpeg(Bitmap img, long quality, bool isFaceImage)
         {
+            // The share stays connected until the method ends, after the image, log line and
+            // data file are written.
+            using UNCAccessWithCredentials unc = new UNCAccessWithCredentials();
             if (ImageUNCEnabled)
             {
-                using (UNCAccessWithCredentials unc = new UNCAccessWithCredentials())
+                BasicCredentials creds = DBHelper.GetUserNameandPassword(false);
+                // The network share is connected with the stored credentials. Error 1219,
+                // which means a connection with other credentials already exists, is ignored,
+                // so saving goes ahead on the existing session.
+                if (!unc.NetUseWithCredentials(folderPath, creds.User, "", creds.Pass))
                 {
-                    BasicCredentials creds = DBHelper.GetUserNameandPassword(false);
-                    // The network share is connected with the stored credentials. Error 1219,
-                    // which means a connection with other credentials already exists, is ignored,
-                    // so saving goes ahead on the existing session. The connection is closed when
-                    // the using block ends.
-                    if (!unc.NetUseWithCredentials(folderPath, creds.User, "", creds.Pass))
+                    if (unc.LastError != 1219)
                     {
-                        if (unc.LastError != 1219)
+                        this.Cursor = Cursors.Default;
+                        if (!disableMsg)
                         {
-                            this.Cursor = Cursors.Default;
-                            if (!disableMsg)
-                            {
-                                MessageBox.Show("Failed to connect to " +
-                                    folderPath + "\r\nLastError = " + unc.LastError.ToString(), "Failed to connect",
-                                    MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            }
+                            MessageBox.Show("Failed to connect to " +
+                                folderPath + "\r\nLastError = " + unc.LastError.ToString(), "Failed to connect",
+                                MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                 }
@@ -651,24 +663,23 @@ namespace IDWedgePro
 
         public void ProcessDataSave(String picFileName)
         {
+            // The share stays connected until the data file is written.
+            using UNCAccessWithCredentials unc = new UNCAccessWithCredentials();
             if (DataFileUNCEnabled)
             {
-                using (UNCAccessWithCredentials unc = new UNCAccessWithCredentials())
+                BasicCredentials creds = DBHelper.GetUserNameandPassword(true);
+                // This repeats the share connect for the data folder, using the data-file
+                // credentials, which are the ones selected by true.
+                if (!unc.NetUseWithCredentials(DataFileFolder, creds.User, "", creds.Pass))
                 {
-                    BasicCredentials creds = DBHelper.GetUserNameandPassword(true);
-                    // This repeats the share connect for the data folder, using the data-file
-                    // credentials, which are the ones selected by true.
-                    if (!unc.NetUseWithCredentials(DataFileFolder, creds.User, "", creds.Pass))
+                    if (unc.LastError != 1219)
                     {
-                        if (unc.LastError != 1219)
+                        this.Cursor = Cursors.Default;
+                        if (!disableMsg)
                         {
-                            this.Cursor = Cursors.Default;
-                            if (!disableMsg)
-                            {
-                                MessageBox.Show("Failed to connect to " +
-                                    DataFileFolder + "\r\nLastError = " + unc.LastError.ToString(), "Failed to connect",
-                                    MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            }
+                            MessageBox.Show("Failed to connect to " +
+                                DataFileFolder + "\r\nLastError = " + unc.LastError.ToString(), "Failed to connect",
+                                MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                 }
@@ -730,11 +741,11 @@ namespace IDWedgePro
             {
                 delimeter = CustomSeparator;
             }
-            // A missing ID only shows a warning and does not stop the build. The fields["ID"]
-            // lookup further down throws if the key is absent.
+            // A missing ID shows a warning and gives an empty record, which is not written.
             if (!this.fields.ContainsKey("ID") || String.IsNullOrEmpty(this.fields["ID"]))
             {
                 System.Windows.Forms.MessageBox.Show("Please scan ID before sending information to file.");
+                return "";
             }
 
             //Get Issue Date
@@ -871,6 +882,7 @@ namespace IDWedgePro
             if (!this.fields.ContainsKey("ID") || String.IsNullOrEmpty(this.fields["ID"]))
             {
                 System.Windows.Forms.MessageBox.Show("Please scan ID before sending information to file.");
+                return "";
             }
 
             //Get Issue Date
@@ -1001,6 +1013,7 @@ namespace IDWedgePro
             if (!this.fields.ContainsKey("ID") || String.IsNullOrEmpty(this.fields["ID"]))
             {
                 System.Windows.Forms.MessageBox.Show("Please scan ID before sending information to file.");
+                return "";
             }
 
             //Get Issue Date

@@ -22,14 +22,22 @@ namespace IWshRuntimeLibrary
         [DispId(0)]
         string FullName { [MethodImpl(MethodImplOptions.InternalCall), DispId(0)] [return: MarshalAs(UnmanagedType.BStr)] get; }
 
+        // The vtable gaps stand for the members that are left out (Arguments; IconLocation and
+        // RelativePath; WindowStyle, WorkingDirectory and Load), so each call keeps its slot.
+        void _VtblGap1_2();
+
         [DispId(1001)]
         string Description { [MethodImpl(MethodImplOptions.InternalCall), DispId(1001)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(1001)] [param: MarshalAs(UnmanagedType.BStr), In] set; }
 
         [DispId(1002)]
         string Hotkey { [MethodImpl(MethodImplOptions.InternalCall), DispId(1002)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(1002)] [param: MarshalAs(UnmanagedType.BStr), In] set; }
 
+        void _VtblGap2_3();
+
         [DispId(1005)]
         string TargetPath { [MethodImpl(MethodImplOptions.InternalCall), DispId(1005)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(1005)] [param: MarshalAs(UnmanagedType.BStr), In] set; }
+
+        void _VtblGap3_5();
 
         /// <summary>
         /// Properties only change the object in memory; the shortcut file is written when Save is

@@ -831,6 +831,11 @@ namespace MagDLL
 
             // Find the location of the =
             n = bufS.IndexOf('=');
+            if (n == -1)
+            {
+                Problem = 1;
+                return Problem;
+            }
 
             // Strip-off the expiration date
             Array.Copy(bufP, n, bufx, 0, 13);
@@ -4971,11 +4976,11 @@ namespace MagDLL
             }
 
 
-            if ((bufP[i + 9] == 77) || (bufP[i + 9] == 70))
-                bilgi1[0] = bufP[i + 9];
-            else if (bufP[i + 9] == 49)//'1'
+            if ((bufP[i + 8] == 77) || (bufP[i + 8] == 70))
+                bilgi1[0] = bufP[i + 8];
+            else if (bufP[i + 8] == 49)//'1'
                 bilgi1[0] = 77;//'M'
-            else if (bufP[i + 9] == 50)//'2'
+            else if (bufP[i + 8] == 50)//'2'
                 bilgi1[0] = 70;//'F'
             else
                 bilgi1[0] = NULL;
@@ -5171,7 +5176,8 @@ namespace MagDLL
 
             // Get Out the Middle Name
             int space = To_ASCII_Str(FUllName_b1).IndexOf(' ');
-            System.Array.Copy(FUllName_b1, space, MidName_b, 0, 16 - i);
+            if (space != -1)
+                System.Array.Copy(FUllName_b1, space, MidName_b, 0, 16 - i);
 
             midnameP_DL = To_ASCII_Str(MidName_b);
 
@@ -5398,8 +5404,9 @@ namespace MagDLL
         {
             int ReturnVal = 0;
 
-            int intconv3 = Int32.Parse(To_ASCII_Str(MMbufP));   // Convert the 2 byte month character to an
-            //  integer
+            int intconv3;
+            Int32.TryParse(To_ASCII_Str(MMbufP), out intconv3);   // Convert the 2 byte month character to an
+            //  integer; a month that is not a number gives 0, which returns 1 below
 
             MMDDbufP[0] = MMbufP[0];								// Store the 2 byte month character
             MMDDbufP[1] = MMbufP[1];

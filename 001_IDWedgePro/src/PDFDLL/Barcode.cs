@@ -815,9 +815,13 @@ namespace PDFDLL
                     {
                         string fn = To_ASCII_Fix(fullname);
                         // Fallback split at the first double space: text before it is the last
-                        // name, text after it the first name. If there is no double space, IndexOf
-                        // returns -1 and Substring throws.
+                        // name, text after it the first name. With no double space the whole name
+                        // is the last name.
                         int i1 = fn.IndexOf("  ");
+                        if (i1 == -1)
+                        {
+                            i1 = fn.Length;
+                        }
                         Last_DL = fn.Substring(0, i1);
                         First_DL = fn.Substring(i1, fn.Length - i1);
                         First_DL = First_DL.TrimStart();
@@ -1264,8 +1268,8 @@ namespace PDFDLL
                         DocIssDate_DL = To_ASCII_Trim(DocIssDate);
                     }
                 }
-                // Only 8-digit issue dates are kept. If the first four digits do not start with 20
-                // (or do start with 19), the halves are swapped from MMDDYYYY to YYYYMMDD. For
+                // Only 8-digit issue dates are kept. If the first four digits start with neither 20
+                // nor 19, the halves are swapped from MMDDYYYY to YYYYMMDD. For
                 // example, "03182015" becomes "20150318".
                 if (DocIssDate_DL.Length > 8)
                 {
@@ -1276,7 +1280,7 @@ namespace PDFDLL
                     // Let's make sure we have YYYYMMDD and not MMDDYYYY
                     string StrTmp1 = DocIssDate_DL.Substring(0, 4);
                     string StrTmp2 = DocIssDate_DL.Substring(4, 4);
-                    if ((!(StrTmp1.StartsWith("20")) || (StrTmp1.StartsWith("19"))))
+                    if (!(StrTmp1.StartsWith("20") || StrTmp1.StartsWith("19")))
                     {
                         DocIssDate_DL = StrTmp2 + StrTmp1;
                     }
@@ -1596,6 +1600,7 @@ namespace PDFDLL
                             c = DAY.Length;
                         }
 
+                        Array.Clear(DAY, 0, DAY.Length);
                         Array.Copy(bufP, i, DAY, 0, c);
                         Eye_DL = To_ASCII_Trim(DAY);
 
@@ -1622,6 +1627,7 @@ namespace PDFDLL
                             c = DAY.Length;
                         }
 
+                        Array.Clear(DAY, 0, DAY.Length);
                         Array.Copy(bufP, i, DAY, 0, c);
                         Eye_DL = To_ASCII_Trim(DAY);
 
@@ -1910,7 +1916,7 @@ namespace PDFDLL
                         for (int x = 0; x < suffixes.Length; x++)
                         {
                             string suffixCheck = suffixes[x];
-                            if (TitleTmp.EndsWith(suffixCheck))
+                            if (TitleTmp.EndsWith(" " + suffixCheck))
                             {
                                 Title_DL = suffixCheck;
                                 Title_DL = Title_DL.Trim();
@@ -1971,7 +1977,7 @@ namespace PDFDLL
                 for (int x = 0; x < suffixes.Length; x++)
                 {
                     string suffixCheck = suffixes[x];
-                    if (TitleTmp.EndsWith(suffixCheck))
+                    if (TitleTmp.EndsWith(" " + suffixCheck))
                     {
                         Title_DL = suffixCheck;
                         Title_DL = Title_DL.Trim();
@@ -2037,6 +2043,7 @@ namespace PDFDLL
                         }
                         if ((k != -1) && (c != 0))
                         {
+                            Array.Clear(DAG, 0, DAG.Length);
                             Array.Copy(bufP, i, DAG, 0, c);
                             Addr2_DL = To_ASCII_Trim(DAG);
                         }
@@ -2565,9 +2572,9 @@ namespace PDFDLL
                     IDate[7] = IDate[8];
                     IDate[8] = IDate[9];
                     IDate[9] = IDate[10];
-
-                    Format_NC_Expiration(IDate, IDate);
                 }
+
+                Format_NC_Expiration(IDate, IDate);
 
 
 
@@ -4547,8 +4554,8 @@ Expects 18 MAR 1957 (DD MMM YYYY)
                 {0x79, 0x79}, {0x7a, 0x7a}, {0x7b, 0x7b}, {0x7c, 0x7c}, {0x7d, 0x7d}, {0x7e, 0x7e},
                 {0x7f, 0x7f}
             };
-            byte[] TmpBytes = new byte[300];
-            byte[] TmpBytes2 = new byte[200];
+            byte[] TmpBytes = new byte[2000];
+            byte[] TmpBytes2 = new byte[2000];
             byte[] TmpBytes3 = new byte[2000];
             string TheString = "";
 
@@ -4558,14 +4565,13 @@ Expects 18 MAR 1957 (DD MMM YYYY)
             TheString = new ASCIIEncoding().GetString(IL, 0, IL.Length);
             object obj;
             int offsetPos = TheString.IndexOf("HMK");
-            // The tail length runs from "HMK" to the end of the input. Both the 200-byte and
-            // 300-byte work buffers must hold it, or Array.Copy throws; Parse417 turns that
-            // exception into UNKNOWN_CARD.
+            // The tail length runs from "HMK" to the end of the input. The work buffers are as
+            // large as the decoded result, so any tail that fits the input fits them.
             int tmpLen = IL.Length - offsetPos;
             Array.Copy(IL, offsetPos, TmpBytes2, 0, tmpLen);
             Array.Copy(IL, 0, TmpBytes3, 0, offsetPos);
             // The loop stops two bytes short of the buffer end, so the j++ steps inside never
-            // index past TmpBytes2. It still walks all 200 bytes, including the zero padding after
+            // index past TmpBytes2. It still walks the whole buffer, including the zero padding after
             // the copied tail.
             for (; j <= (TmpBytes2.Length - 2); j++)
             {

@@ -204,7 +204,7 @@ namespace RecordParsing
                 }
                 else if (Jurisdiction.Equals(StringTable.StringLookup.IZnP8hT2NK(424)))
                 {
-                    if (ExpiryDateBytes[0] != 49 || ExpiryDateBytes[1] != 57)
+                    if (BirthDateBytes[0] != 49 || BirthDateBytes[1] != 57)
                         if (ReorderMmddyyyyDate(BirthDateBytes, BirthDateBytes) != 0)
                             ErrorFlags = ErrorFlags | 512;
                 }
@@ -1206,13 +1206,13 @@ namespace RecordParsing
             if (start != -1)
             {
                 Jurisdiction = StringTable.StringLookup.IZnP8hT2NK(564);
-                ErrorFlags = ErrorFlags ^ 16;
+                ErrorFlags = ErrorFlags & ~16;
             }
             start = text.IndexOf(StringTable.StringLookup.IZnP8hT2NK(1168));
             if (start != -1)
             {
                 Jurisdiction = StringTable.StringLookup.IZnP8hT2NK(440);
-                ErrorFlags = ErrorFlags ^ 16;
+                ErrorFlags = ErrorFlags & ~16;
             }
             return ErrorFlags;
         }
@@ -1559,8 +1559,8 @@ namespace RecordParsing
                     licenseBytes[7] = licenseBytes[8];
                     licenseBytes[8] = licenseBytes[9];
                     licenseBytes[9] = licenseBytes[10];
-                    ReorderDashedDate(licenseBytes, licenseBytes);
                 }
+                ReorderDashedDate(licenseBytes, licenseBytes);
                 licenseBytes[8] = ExpiryDateBytes[4];
                 licenseBytes[9] = ExpiryDateBytes[5];
                 licenseBytes[10] = ExpiryDateBytes[6];
@@ -1831,7 +1831,10 @@ namespace RecordParsing
                 City = BytesToText(cityBytes);
             }
             else
+            {
                 ErrorFlags = ErrorFlags | 8;
+                return ErrorFlags;
+            }
 
             nameStart = position;
             nameLength = 35;
@@ -2046,7 +2049,10 @@ namespace RecordParsing
                 City = BytesToText(cityBytes);
             }
             else
+            {
                 ErrorFlags = ErrorFlags | 8;
+                return ErrorFlags;
+            }
 
             nameStart = position;
             nameLength = 35;
