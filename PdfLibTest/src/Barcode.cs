@@ -45,7 +45,7 @@ namespace PdfLibTest
         static byte[] Date5 = new byte[5];
         static byte[] Date5a = new byte[5];
         static int band_start_offset = 0;
-        static bool namefound = false;
+        static bool unknownFormat = false;
       
         public Barcode()
         {
@@ -55,7 +55,7 @@ namespace PdfLibTest
         /// All results are left in static fields, so a second call overwrites the first and
         /// concurrent calls share one state.
         /// </summary>
-        public int Parse417( byte[] buf1_x)
+        public int Parse417(byte[] data)
         {
 
             State_DL = "";
@@ -86,13 +86,13 @@ namespace PdfLibTest
             Rank_DL = "";
             SSN_DL = "";
 
-            RawString = new ASCIIEncoding().GetString(buf1_x, 0, buf1_x.Length);
+            RawString = new ASCIIEncoding().GetString(data, 0, data.Length);
             // Some scanners prepend a 30-byte header; when "]L" sits at index 28 the data is read
             // from offset 30 onward.
             if (RawString.IndexOf("]L") == 28) band_start_offset = 30;
             else band_start_offset = 0;
-            byte[] tmpArry = new byte[buf1_x.Length - band_start_offset];
-            Array.Copy(buf1_x, band_start_offset, tmpArry, 0, buf1_x.Length - band_start_offset); 
+            byte[] tmpArry = new byte[data.Length - band_start_offset];
+            Array.Copy(data, band_start_offset, tmpArry, 0, data.Length - band_start_offset); 
 
             Array.Clear(Raw417, 0, Raw417.Length);
             Array.Clear(Date, 0, Date.Length);
@@ -108,7 +108,7 @@ namespace PdfLibTest
             Problem = 0;
             // This starts true and each recognised prefix sets it false; if none matches, code
             // 0x800 is returned and the raw buffer is wiped.
-            namefound = true;
+            unknownFormat = true;
 
             
 
@@ -130,7 +130,7 @@ namespace PdfLibTest
 
             if (RawString.StartsWith("IDUS") || RawString.StartsWith("IDCV"))
             {
-                namefound = false;
+                unknownFormat = false;
                 Problem = Parse_CAC(Raw417, RawString);
                 // These SSN and Rank values are overwritten by the fixed sample values that
                 // Parse_CAC always assigns.
@@ -142,7 +142,7 @@ namespace PdfLibTest
             // this branch and gets a second parse.
             if (RawString.StartsWith("1") || RawString.StartsWith("N"))
             {
-                namefound = false;
+                unknownFormat = false;
                 Problem = Parse_CAC(Raw417, RawString);
                 SSN_DL = "";
                 Rank_DL = "Pvt";
@@ -153,26 +153,26 @@ namespace PdfLibTest
 
             if (RawString.StartsWith("LName"))
             {
-                namefound = false;
+                unknownFormat = false;
                 Problem = Parse_CAC(Raw417, RawString);
             }
 
             if (RawString.StartsWith("OH"))
             {
-                namefound = false;
+                unknownFormat = false;
                 Problem = Parse_CAC(Raw417, RawString);
             }
 
             if (RawString.StartsWith("%BC"))
             {
-                namefound = false;
+                unknownFormat = false;
                 Problem = Parse_CAC(Raw417, RawString);
             } 
 
 
             if (RawString.StartsWith("117ANSI 6360620"))
             {
-                namefound = false;
+                unknownFormat = false;
                 Problem = Parse_CAC(Raw417, RawString);
             }
 
@@ -181,22 +181,22 @@ namespace PdfLibTest
             // twice and the second result overwrites the first.
             if (RawString.StartsWith("@"))
             {
-                namefound = false;
+                unknownFormat = false;
                 Problem = Parse_CAC(Raw417, RawString);
 
             }
 
             if (RawString.StartsWith("@ON"))
             {
-                namefound = false;
+                unknownFormat = false;
                 Problem = Parse_CAC(Raw417, RawString);
             }
 
 
-            if (namefound)
+            if (unknownFormat)
             {
                 Problem = 0x800;
-                Array.Clear(Raw417,0,2000);
+                Array.Clear(Raw417, 0, Raw417.Length);
                 RawString = "";
                 return Problem;
             }
@@ -220,11 +220,11 @@ namespace PdfLibTest
             
             // The 4 added to sub skips the delimiter and the three-letter tag, so the value starts
             // right after "DAG".
-            sub = Sdata.IndexOf(((char)delimiter).ToString() + "DAG");
+            sub = Sdata.IndexOf(delimiter.ToString() + "DAG");
             if (sub != -1)
             {            
                 sub = sub + 4;
-                td = Sdata.IndexOf((char)delimiter, sub);
+                td = Sdata.IndexOf(delimiter, sub);
                 ct = td - sub;
                 // Values longer than the work buffer are cut to its length, so the address keeps
                 // at most 80 bytes, the city 25 and the state 5.
@@ -250,12 +250,12 @@ namespace PdfLibTest
             if ((Problem & 0x04) == 0x04)
             {
               
-                sub = Sdata.IndexOf(((char)delimiter).ToString() + "DAL");
+                sub = Sdata.IndexOf(delimiter.ToString() + "DAL");
                 if (sub != -1)
                 {
                     
                     sub = sub + 4;
-                    td = Sdata.IndexOf((char)delimiter, sub);
+                    td = Sdata.IndexOf(delimiter, sub);
                     ct = td - sub;
                     if (ct > Work2.Length) ct = Work2.Length;
                     // Unlike the DAG branch, an empty DAL value is accepted here, so Addr_DL can
@@ -272,11 +272,11 @@ namespace PdfLibTest
 
             // CITY
             byte[] Work = new byte[25];
-            sub = Sdata.IndexOf(((char)delimiter).ToString() + "DAI");
+            sub = Sdata.IndexOf(delimiter.ToString() + "DAI");
             if (sub != -1)
             {               
                 sub = sub + 4;
-                td = Sdata.IndexOf((char)delimiter, sub);
+                td = Sdata.IndexOf(delimiter, sub);
                 ct = td - sub;
                 if (ct > Work.Length) ct = Work.Length;
                 if ((td != -1) && ((td - sub) != 0))
@@ -298,12 +298,12 @@ namespace PdfLibTest
             if ((Problem & 0x08) == 0x08)
             {
               
-                sub = Sdata.IndexOf(((char)delimiter).ToString() + "DAN");
+                sub = Sdata.IndexOf(delimiter.ToString() + "DAN");
                 if (sub != -1)
                 {
                    
                     sub = sub + 4;
-                    td = Sdata.IndexOf((char)delimiter, sub);
+                    td = Sdata.IndexOf(delimiter, sub);
                     ct = td - sub;
                     if (ct > Work.Length) ct = Work.Length;
                     if (td != -1)
@@ -317,11 +317,11 @@ namespace PdfLibTest
 
             //State
             byte[] Work5 = new byte[5];
-            sub = Sdata.IndexOf(((char)delimiter).ToString() + "DAJ");
+            sub = Sdata.IndexOf(delimiter.ToString() + "DAJ");
             if (sub != -1)
             {                
                 sub = sub + 4;
-                td = Sdata.IndexOf((char)delimiter, sub);
+                td = Sdata.IndexOf(delimiter, sub);
                 ct = td - sub;
                 if (ct > Work5.Length) ct = Work5.Length;
                 if ((td != -1) && ((td - sub) != 0))
@@ -342,13 +342,13 @@ namespace PdfLibTest
             // most 5 bytes are kept.
             if ((Problem & 0x10) == 0x10)
             {               
-                sub = Sdata.IndexOf(((char)delimiter).ToString() + "DAO");
+                sub = Sdata.IndexOf(delimiter.ToString() + "DAO");
                 if (sub != -1)
                 {
                     
                 
                     sub = sub + 4;
-                    td = Sdata.IndexOf((char)delimiter, sub);
+                    td = Sdata.IndexOf(delimiter, sub);
                     ct = td - sub;
                     if (ct > Work5.Length) ct = Work5.Length;
                     if (td != -1)
