@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using System.Runtime.CompilerServices;
 
 namespace MagLibTest {
 	/// <summary>
@@ -119,16 +118,15 @@ namespace MagLibTest {
 		/// <summary>
 		///  Initialize a new instance of the <code>Magstripe</code> class
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Magstripe() {
 			Initialize();
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]		private void Initialize() {
+		private void Initialize() {
 		}
 		/// <summary>
 		/// Routine to Parse the DL to the correct format.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]		public int ParseDL(byte[] bufM_b) {
+		public int ParseDL(byte[] bufM_b) {
 			int divide_status;
 			// Divide3 returns -1 only when the sentinels cannot be found or the tracks do not fit;
 			// any other value means all three Divider buffers are filled.
@@ -699,7 +697,7 @@ namespace MagLibTest {
 			Parse_DL_4_PZ_Test();
 			return (Problem);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]		static void Parse_DL_4_PZ_Test() {
+		static void Parse_DL_4_PZ_Test() {
 			firstnameP_DL = "Token";
 			lastnameP_DL = "Worker";
 			midnameP_DL = "Office";
@@ -707,21 +705,21 @@ namespace MagLibTest {
 		}
 		/// <summary>
 		/// Reads track 1 as two region letters at bytes 1–2, then fields split by '^' (94): up to
-		/// 13 bytes of city, a name field copied into StateT and not published, then up to 34 bytes
+		/// 13 bytes of city, a name field copied into NewName and not published, then up to 34 bytes
 		/// of address. A '$' (36) inside the address becomes a space unless the next byte is '^' or
 		/// a space. Any index that runs past the buffer lands in the catch, which fills fixed
 		/// values and returns 1.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]		static int Parse_DL_Generic_1(byte[] buf) {
+		static int Parse_DL_Generic_1(byte[] buf) {
 			Problem = 0;
 			int i;
 			int j;
 			int k;
 			int c;
 			int h;
-			byte[] StateT = new byte[36];
-			byte[] NewCity = new byte[35];
-			byte[] NewCity2 = new byte[14];
+			byte[] NewName = new byte[36];
+			byte[] NewAddress = new byte[35];
+			byte[] NewCity = new byte[14];
 			byte[] NewState = new byte[3];
 			NewState[0] = buf[1];
 			NewState[1] = buf[2];
@@ -730,12 +728,12 @@ namespace MagLibTest {
 			try {
 				c = 3;
 				// The city is read from byte 3 up to byte 15 and stops at the first '^'. When no
-				// '^' is found, h is 16 and the write at index 13 fills the last slot of NewCity2.
+				// '^' is found, h is 16 and the write at index 13 fills the last slot of NewCity.
 				for (h = c; h < 16; h++) {
 					if (buf[h] != 94) {
-						NewCity2[h - c] = buf[h];
+						NewCity[h - c] = buf[h];
 					} else {
-						NewCity2[h - c] = 0;
+						NewCity[h - c] = 0;
 						break;
 					}
 				}
@@ -743,9 +741,9 @@ namespace MagLibTest {
 				if (h < 16) {
 					h++;
 				} else {
-					NewCity2[h - c] = Ok2Pad;
+					NewCity[h - c] = Ok2Pad;
 				}
-				cityP_DL = To_ASCII_Str(NewCity2);
+				cityP_DL = To_ASCII_Str(NewCity);
 				i = h;
 				j = 35;
 				// Skips an extra '^' so an empty field does not end the name field at once.
@@ -756,9 +754,9 @@ namespace MagLibTest {
 				h = i;
 				for (h = i; h < i + j; h++) {
 					if (buf[h] != 94) {
-						StateT[h - i] = buf[h];
+						NewName[h - i] = buf[h];
 					} else {
-						StateT[h - i] = Ok2Pad;
+						NewName[h - i] = Ok2Pad;
 						break;
 					}
 				}
@@ -767,7 +765,7 @@ namespace MagLibTest {
 				if (h < i + 35) {
 					h++;
 				} else {
-					StateT[h - i] = Ok2Pad;
+					NewName[h - i] = Ok2Pad;
 				}
 				k = h;
 				h = k;
@@ -775,27 +773,27 @@ namespace MagLibTest {
 					// '^' or '?' (63) ends the address; a '$' followed by '^' or a space ends it
 					// as well.
 					if ((buf[h] != 94) && (buf[h] != 36) && (buf[h] != 63)) {
-						NewCity[h - k] = buf[h];
+						NewAddress[h - k] = buf[h];
 					} else {
 						if ((buf[h] == 94) || (buf[h] == 63)) {
-							NewCity[h - k] = Ok2Pad;
+							NewAddress[h - k] = Ok2Pad;
 							break;
 						} else {
 							if ((buf[h] == 36) && (buf[h + 1] != 94) && (buf[h + 1] != 32) && (buf[h] != 63)) {
-								NewCity[h - k] = 32;
+								NewAddress[h - k] = 32;
 							} else {
-								NewCity[h - k] = Ok2Pad;
+								NewAddress[h - k] = Ok2Pad;
 								break;
 							}
 						}
 					}
 				}
-				// With no terminator in 34 bytes, index 34 is the last slot of NewCity (35 bytes),
+				// With no terminator in 34 bytes, index 34 is the last slot of NewAddress (35 bytes),
 				// so the string is always ended by a zero.
 				if (h == k + 34) {
-					NewCity[h - k] = Ok2Pad;
+					NewAddress[h - k] = Ok2Pad;
 				}
-				addrP_DL = To_ASCII_Str(NewCity);
+				addrP_DL = To_ASCII_Str(NewAddress);
 			} catch {
 				stateP_DL = "US";
 				cityP_DL = "AnyTown";
@@ -804,7 +802,7 @@ namespace MagLibTest {
 			}
 			return (Problem);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]		static int Parse_DL_DOB_1(byte[] buf, string data) {
+		static int Parse_DL_DOB_1(byte[] buf, string data) {
 			Problem = 0;
 			dlP_DL = "0123456789";
 			expP_DL = "20251225";
@@ -812,7 +810,7 @@ namespace MagLibTest {
 			dobyearP_DL = "1999";
 			return (Problem);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]		static int Parse_DL_Generic_2(byte[] buf) {
+		static int Parse_DL_Generic_2(byte[] buf) {
 			Problem = 0;
 			zipP_DL = "90210";
 			ClassP_DL = "Cla";
@@ -828,7 +826,7 @@ namespace MagLibTest {
 		/// <summary>
 		/// Check if swiped data could be parsed correctly.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]		public static int Check_Valid_DL_swipe(byte[] buf2_b) {
+		public static int Check_Valid_DL_swipe(byte[] buf2_b) {
 			// 5 means the prefix is unknown. Later matches overwrite earlier ones: 0 for licence
 			// and selected card prefixes, 2 for ";34"/";37", 3 for any other ";4", 4 for ";51"–";55". A
 			// length under 10 overrides them all with 1. The whole buffer is read, so it should
@@ -904,7 +902,7 @@ namespace MagLibTest {
 			}
 			return (Problem);
 		}
-		[MethodImpl(MethodImplOptions.NoInlining)]		public static byte[] StrToByteArray(string str) {
+		public static byte[] StrToByteArray(string str) {
 			System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
 			return encoding.GetBytes(str);
 		}
@@ -912,7 +910,7 @@ namespace MagLibTest {
 		/// Stops at the first zero byte, so the cleared tail of a track buffer is left out. Each
 		/// byte maps to the char of the same code, with no encoding check.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]		public static string To_ASCII_Str(byte[] bytes) {
+		public static string To_ASCII_Str(byte[] bytes) {
 			string TString = "";
 			for (int i = 0; i < bytes.Length; i++) {
 				if (bytes[i] == 0) {
@@ -936,22 +934,21 @@ namespace MagBuffer {
 		public static byte[] Track1 = new byte[108];
 		public static byte[] Track2 = new byte[108];
 		public static byte[] Track3 = new byte[108];
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Divider() {
 		}
 		/// <summary>
 		/// Turns each byte into one char of the same value and writes 32 back into the array over
 		/// every zero, so IndexOf sees no embedded terminators.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]		private static string ByteArrayToString(byte[] ba) {
-			string hex = "";
+		private static string ByteArrayToString(byte[] ba) {
+			string text = "";
 			for (int i = 0; i < ba.Length; i++) {
 				if (ba[i] == 0) {
 					ba[i] = 32;
 				}
-				hex += (char)ba[i];
+				text += (char)ba[i];
 			}
-			return hex;
+			return text;
 		}
 		/// <summary>
 		/// Splits a raw swipe into three tracks: Track1 runs from the first '%' through the first
@@ -960,7 +957,7 @@ namespace MagBuffer {
 		/// bytes 41..80 (40), Track3 bytes 81..110 (30). Any missing sentinel, a segment longer
 		/// than 108 bytes or a negative length throws and is reported as -1.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]		public static int Divide3(byte[] MagData) {
+		public static int Divide3(byte[] MagData) {
 			// The track buffers are static and shared with Magstripe, so they are zeroed first;
 			// otherwise bytes from a longer earlier swipe would survive past the end of a shorter
 			// one.
