@@ -23,8 +23,7 @@ namespace IDWedgePro
             SqlCeConnection cn = new SqlCeConnection(datasource);
             DatabaseUpdater.UpdateDatabaseToContainVersion(datasource);
             cn.Open();
-            String str = "SELECT DBVersion FROM Version";
-            SqlCeCommand cmd = new SqlCeCommand(str, cn);
+            SqlCeCommand cmd = new SqlCeCommand("SELECT DBVersion FROM Version", cn);
             // The version is kept as text. An empty table yields null, which becomes "", and then
             // no upgrade runs.
             String CurrentDBVersion = Convert.ToString(cmd.ExecuteScalar());
@@ -48,7 +47,7 @@ namespace IDWedgePro
             SqlCeConnection cn = new SqlCeConnection(connectionString);
             cn.Open();
 
-            Boolean needToInterporateVersionInTable = false;
+            Boolean needToCreateVersionTable = false;
             using(SqlCeCommand checkForVersionCommand = cn.CreateCommand())
             {
                 checkForVersionCommand.CommandType = System.Data.CommandType.Text;
@@ -56,25 +55,22 @@ namespace IDWedgePro
                     "SELECT COUNT(*) FROM Information_Schema.Tables WHERE TABLE_NAME = 'Version'";
                 if (Convert.ToInt32(checkForVersionCommand.ExecuteScalar()) == 0)
                 {
-                    needToInterporateVersionInTable = true;
+                    needToCreateVersionTable = true;
                 }
             }
-            if (needToInterporateVersionInTable)
+            if (needToCreateVersionTable)
             {
-                String command = "CREATE TABLE Version(DBVersion NVARCHAR(12) Default '1');";
-
                 using(SqlCeCommand createVersion = cn.CreateCommand())
                 {
                     createVersion.CommandType = System.Data.CommandType.Text;
-                    createVersion.CommandText = command;
+                    createVersion.CommandText = "CREATE TABLE Version(DBVersion NVARCHAR(12) Default '1');";
                     createVersion.ExecuteNonQuery();
                 }
 
                 using(SqlCeCommand addVersionValueToTable = cn.CreateCommand())
                 {
-                    String command2 = "INSERT INTO Version(DBVersion) values('1')";
                     addVersionValueToTable.CommandType = System.Data.CommandType.Text;
-                    addVersionValueToTable.CommandText = command2;
+                    addVersionValueToTable.CommandText = "INSERT INTO Version(DBVersion) values('1')";
                     addVersionValueToTable.ExecuteNonQuery();
                 }
             }
@@ -90,27 +86,25 @@ namespace IDWedgePro
             SqlCeConnection cn = new SqlCeConnection(connectionString);
             cn.Open();
 
-            String str3 =
+            SqlCeCommand columnExistsCommand = cn.CreateCommand();
+            columnExistsCommand.CommandText =
                 "SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @tableName AND COLUMN_NAME = @columnName";
-            SqlCeCommand cmdCondNameExist = cn.CreateCommand();
-            cmdCondNameExist.CommandText = str3;
 
             SqlCeParameter prmTableName = new SqlCeParameter("@tableName", SqlDbType.NVarChar, 128);
             prmTableName.Value = "Formula";
-            cmdCondNameExist.Parameters.Add(prmTableName);
+            columnExistsCommand.Parameters.Add(prmTableName);
 
             SqlCeParameter prmColumnName = new SqlCeParameter("@columnName", SqlDbType.NVarChar, 100);
             prmColumnName.Value = "InstantOutput";
-            cmdCondNameExist.Parameters.Add(prmColumnName);
+            columnExistsCommand.Parameters.Add(prmColumnName);
 
             // ExecuteScalar returns null when no row matches, meaning the column is absent.
-            if(cmdCondNameExist.ExecuteScalar() == null)
+            if(columnExistsCommand.ExecuteScalar() == null)
             {
-                DbCommand cmd6 = cn.CreateCommand();
-                String str4 = "ALTER TABLE Formula ADD COLUMN InstantOutput BIT DEFAULT '0'";
-                cmd6.CommandText = str4;
-                cmd6.CommandType = System.Data.CommandType.Text;
-                cmd6.ExecuteNonQuery();
+                DbCommand addColumnCommand = cn.CreateCommand();
+                addColumnCommand.CommandText = "ALTER TABLE Formula ADD COLUMN InstantOutput BIT DEFAULT '0'";
+                addColumnCommand.CommandType = System.Data.CommandType.Text;
+                addColumnCommand.ExecuteNonQuery();
             }
 
             SqlCeCommand fixVersionTableCmd = cn.CreateCommand();

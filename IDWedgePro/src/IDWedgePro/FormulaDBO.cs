@@ -210,12 +210,12 @@ namespace IDWedgePro
                     {
                         while (reader.Read())
                         {
-                            FormBO formula = new FormBO();
-                            formula.ID = reader.GetInt32(reader.GetOrdinal("ID"));
-                            formula.Name = reader.GetString(reader.GetOrdinal("Name"));
-                            formula.ProcessCaption = reader.GetString(reader.GetOrdinal("ProcessCaption"));
+                            FormBO form = new FormBO();
+                            form.ID = reader.GetInt32(reader.GetOrdinal("ID"));
+                            form.Name = reader.GetString(reader.GetOrdinal("Name"));
+                            form.ProcessCaption = reader.GetString(reader.GetOrdinal("ProcessCaption"));
 
-                            list.Add(formula);
+                            list.Add(form);
                         }
                     }
                 }
@@ -230,7 +230,7 @@ namespace IDWedgePro
         /// </summary>
         public FormBO RetrieveForm(int formID)
         {
-            FormBO formula = new FormBO();
+            FormBO form = new FormBO();
             using (SqlCeConnection conn =
                 new SqlCeConnection(_datasource))
             {
@@ -245,15 +245,15 @@ namespace IDWedgePro
                     {
                         if (reader.Read())
                         {
-                            formula.ID = reader.GetInt32(reader.GetOrdinal("ID"));
-                            formula.Name = reader.GetString(reader.GetOrdinal("Name"));
-                            formula.ProcessCaption = reader.GetString(reader.GetOrdinal("ProcessCaption"));
+                            form.ID = reader.GetInt32(reader.GetOrdinal("ID"));
+                            form.Name = reader.GetString(reader.GetOrdinal("Name"));
+                            form.ProcessCaption = reader.GetString(reader.GetOrdinal("ProcessCaption"));
                         }
                     }
                 }
             }
 
-            return formula;
+            return form;
         }
         /// <summary>
         /// Maps a window title to a stored form. The GlobalContainsOrEnd setting picks substring or
@@ -261,7 +261,7 @@ namespace IDWedgePro
         /// </summary>
         public FormBO RetrieveFormByCaption(string caption)
         {
-            FormBO formula = null;
+            FormBO form = null;
             using (SqlCeConnection conn =
                 new SqlCeConnection(_datasource))
             {
@@ -346,16 +346,16 @@ namespace IDWedgePro
                         // when nothing matches.
                         if (reader.Read())
                         {
-                            formula = new FormBO();
-                            formula.ID = reader.GetInt32(reader.GetOrdinal("ID"));
-                            formula.Name = reader.GetString(reader.GetOrdinal("Name"));
-                            formula.ProcessCaption = reader.GetString(reader.GetOrdinal("ProcessCaption"));
+                            form = new FormBO();
+                            form.ID = reader.GetInt32(reader.GetOrdinal("ID"));
+                            form.Name = reader.GetString(reader.GetOrdinal("Name"));
+                            form.ProcessCaption = reader.GetString(reader.GetOrdinal("ProcessCaption"));
                         }
                     }
                 }
             }
 
-            return formula;
+            return form;
         }
     }
 }

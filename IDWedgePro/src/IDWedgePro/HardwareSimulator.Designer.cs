@@ -42,7 +42,7 @@ namespace IDWedgePro
             this.lblHint1 = new System.Windows.Forms.Label();
             this.lblHint = new System.Windows.Forms.Label();
             this.lblHint3 = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblNote = new System.Windows.Forms.Label();
             this.grpOptions.SuspendLayout();
             this.grpHints.SuspendLayout();
             this.SuspendLayout();
@@ -188,22 +188,22 @@ namespace IDWedgePro
     "10 seconds, \r\n     please open your test form and place the cursor in the first fi" +
     "eld";
             // 
-            // label1
+            // lblNote
             // 
-            this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Italic, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label1.Location = new System.Drawing.Point(22, 362);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(395, 15);
-            this.label1.TabIndex = 2;
-            this.label1.Text = "Note: The Scanner S/N will be set to \"Simulator\" when using this feature";
+            this.lblNote.AutoSize = true;
+            this.lblNote.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Italic, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblNote.Location = new System.Drawing.Point(22, 362);
+            this.lblNote.Name = "lblNote";
+            this.lblNote.Size = new System.Drawing.Size(395, 15);
+            this.lblNote.TabIndex = 2;
+            this.lblNote.Text = "Note: The Scanner S/N will be set to \"Simulator\" when using this feature";
             // 
             // HardwareSimulator
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(459, 396);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lblNote);
             this.Controls.Add(this.grpHints);
             this.Controls.Add(this.grpOptions);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
@@ -237,6 +237,6 @@ namespace IDWedgePro
         private System.Windows.Forms.Label lblHint3;
         private System.Windows.Forms.Label lblHint4;
         private System.Windows.Forms.Label lblHint5;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lblNote;
     }
 }

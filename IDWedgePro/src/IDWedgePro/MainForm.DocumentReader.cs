@@ -394,80 +394,80 @@ namespace IDWedgePro
                     {
                         case DataType.CODELINE_ICAO:
                             {
-                                CodelineData codelineData1 = (CodelineData)aData;
+                                CodelineData codelineData = (CodelineData)aData;
                                 // && binds tighter than ||, so the codeline is accepted when its
                                 // check digits are neither INVALID nor UNKNOWN, or when the
                                 // document type is something other than "UNKNOWN DOCUMENT" or
                                 // empty.
-                                if (codelineData1.CodelineValidationResult != CheckDigitResult.INVALID && codelineData1.CodelineValidationResult != CheckDigitResult.UNKNOWN || !(codelineData1.DocType == "UNKNOWN DOCUMENT" || codelineData1.DocType == ""))
+                                if (codelineData.CodelineValidationResult != CheckDigitResult.INVALID && codelineData.CodelineValidationResult != CheckDigitResult.UNKNOWN || !(codelineData.DocType == "UNKNOWN DOCUMENT" || codelineData.DocType == ""))
                                 {
                                     //Package the data for display onto the user form
 
                                     foundMRZ = true;
 
                                     ppData = new PassportData();
-                                    ppData.OriginalMRZ = codelineData1.Data;
+                                    ppData.OriginalMRZ = codelineData.Data;
 
-                                    ppData.FirstName = codelineData1.Forename;
+                                    ppData.FirstName = codelineData.Forename;
 
                                     ppData.MiddleName = "";
 
-                                    ppData.LastName = codelineData1.Surname;
+                                    ppData.LastName = codelineData.Surname;
 
                                     //format the date of birth as a simple MMDDYYYY string
-                                    string mmon = codelineData1.DateOfBirth.Month.ToString();
-                                    if (mmon.Length == 1)
-                                        mmon = "0" + mmon;
+                                    string month = codelineData.DateOfBirth.Month.ToString();
+                                    if (month.Length == 1)
+                                        month = "0" + month;
 
-                                    string ddate = codelineData1.DateOfBirth.Day.ToString();
-                                    if (ddate.Length == 1)
-                                        ddate = "0" + ddate;
+                                    string day = codelineData.DateOfBirth.Day.ToString();
+                                    if (day.Length == 1)
+                                        day = "0" + day;
 
-                                    String xyear = codelineData1.DateOfBirth.Year.ToString();
-                                    if (xyear.Length == 1)
-                                        xyear = "0" + xyear;
+                                    String birthYear = codelineData.DateOfBirth.Year.ToString();
+                                    if (birthYear.Length == 1)
+                                        birthYear = "0" + birthYear;
 
                                     // The MRZ year has two digits, so a century is prefixed: 85
                                     // gives "1985", and 7 is padded to "07" and gives "2007".
                                     // Birth years after this year's two digits are read as 19xx.
-                                    if (codelineData1.DateOfBirth.Year > DateTime.Now.Year % 100)
-                                        xyear = "19" + xyear;
+                                    if (codelineData.DateOfBirth.Year > DateTime.Now.Year % 100)
+                                        birthYear = "19" + birthYear;
                                     else
-                                        xyear = "20" + xyear;
+                                        birthYear = "20" + birthYear;
 
                                     // The date of birth is built as MMDDYYYY, e.g. 3 May 1985
                                     // gives "05031985". The expiry date below uses YYYYMMDD
                                     // instead.
-                                    ppData.DateOfBirth = mmon + ddate + xyear;                                 
-                                    ppData.DateOfBirthMMDD = mmon + ddate;
-                                    ppData.DateOfBirthYYYY = xyear;
+                                    ppData.DateOfBirth = month + day + birthYear;                                 
+                                    ppData.DateOfBirthMMDD = month + day;
+                                    ppData.DateOfBirthYYYY = birthYear;
 
-                                    mmon = codelineData1.ExpiryDate.Month.ToString();
-                                    if (mmon.Length == 1)
-                                        mmon = "0" + mmon;
+                                    month = codelineData.ExpiryDate.Month.ToString();
+                                    if (month.Length == 1)
+                                        month = "0" + month;
 
-                                    string xday = codelineData1.ExpiryDate.Day.ToString();
-                                    string xyear_ = codelineData1.ExpiryDate.Year.ToString();
+                                    string expiryDay = codelineData.ExpiryDate.Day.ToString();
+                                    string expiryYear = codelineData.ExpiryDate.Year.ToString();
 
                                     // Expiry years use a cut-off of 70 rather than 23, so 30 gives
                                     // "2030" and 85 gives "1985".
-                                    if (codelineData1.ExpiryDate.Year > 70)
-                                        xyear_ = "19" + xyear_;
+                                    if (codelineData.ExpiryDate.Year > 70)
+                                        expiryYear = "19" + expiryYear;
                                     else
-                                        xyear_ = "20" + xyear_;
+                                        expiryYear = "20" + expiryYear;
 
 
-                                    if (xday.Length == 1)
-                                        xday = "0" + xday;
+                                    if (expiryDay.Length == 1)
+                                        expiryDay = "0" + expiryDay;
 
-                                    ppData.ExpirationDate = xyear_ + mmon + xday;
+                                    ppData.ExpirationDate = expiryYear + month + expiryDay;
 
                                     ppData.DateOfIssue = "";
-                                    ppData.Sex = codelineData1.Sex;
-                                    ppData.Nationality = codelineData1.Nationality;
-                                    ppData.PassportNumber = codelineData1.DocNumber;
-                                    ppData.PlaceOfIssue = codelineData1.IssuingState;
-                                    ppData.DocumentClassCode = codelineData1.DocType;
+                                    ppData.Sex = codelineData.Sex;
+                                    ppData.Nationality = codelineData.Nationality;
+                                    ppData.PassportNumber = codelineData.DocNumber;
+                                    ppData.PlaceOfIssue = codelineData.IssuingState;
+                                    ppData.DocumentClassCode = codelineData.DocType;
 
                                 }
                                 break;
@@ -544,7 +544,7 @@ namespace IDWedgePro
         public void processCR5400(byte[] byteData)
         {
 
-            String s1 = "";
+            String hexData = "";
             ASCIIdata = "";
 
             // byteData is null for an MRZ-only document. ASCIIdata and the hex string then stay
@@ -552,14 +552,14 @@ namespace IDWedgePro
             if (byteData != null)
             {
                 ASCIIdata = new System.Text.ASCIIEncoding().GetString(byteData);
-                ASCIIdata += this.d1.ToString();
-                s1 = ByteArrayToHexString(byteData);
+                ASCIIdata += this.dataTerminator.ToString();
+                hexData = ByteArrayToHexString(byteData);
             }
 
             LogData(ASCIIdata);
-            LogData(s1);
+            LogData(hexData);
 
-            _p = new Parser();
+            _parser = new Parser();
             try
             {
                 // This marks a new scan for the WCF side. It is set before parsing, so it is set
@@ -576,7 +576,7 @@ namespace IDWedgePro
                 // only replace MRZ data if not full scan "pdf417"
                 if (!pdfFound && foundMRZ && ppData.HasData())
                 {
-                    fields = _p.MRZProcess(ppData);
+                    fields = _parser.MRZProcess(ppData);
                 }
 
                 // Invoke needs a window handle, so fields are only pushed to the form once the

@@ -96,9 +96,9 @@ namespace IDWedgePro
         private Image licenseImage;
         private Image faceImage;
         private PassportData ppData = new PassportData();
-        private Parser _p;
+        private Parser _parser;
         private string ASCIIdata = "";
-        private readonly char d1 = '\r';
+        private readonly char dataTerminator = '\r';
         private readonly Action<TextBox, string> setTextHandler = (box, text) => box.Text = text;
 
         // Image capture state of the USB reader.

@@ -117,7 +117,6 @@ namespace IDWedgePro
 
         private System.Drawing.Bitmap AdjustBrightness(System.Drawing.Image image, float brightness)
         {
-            float num = brightness;
             // This is a diagonal colour matrix that multiplies R, G and B by the brightness
             // factor. Alpha stays at 1 and there is no offset row. For example, a factor of 0.5
             // turns a channel value of 200 into 100, and GDI+ clamps results above 255.
@@ -125,7 +124,7 @@ namespace IDWedgePro
             {
                 new float[]
                 {
-                    num,
+                    brightness,
                     0f,
                     0f,
                     0f,
@@ -134,7 +133,7 @@ namespace IDWedgePro
                 new float[]
                 {
                     0f,
-                    num,
+                    brightness,
                     0f,
                     0f,
                     0f
@@ -143,7 +142,7 @@ namespace IDWedgePro
                 {
                     0f,
                     0f,
-                    num,
+                    brightness,
                     0f,
                     0f
                 },

@@ -4892,7 +4892,7 @@ namespace MagDLL
             byte[] DOBYY = new byte[5];
             byte[] DOBMMDD_b = new byte[5];
 
-            byte[] bilgi1 = new byte[2];
+            byte[] SexP_b = new byte[2];
 
             if (To_ASCII_Str(bufP).StartsWith("%") != true)
             {
@@ -4977,15 +4977,15 @@ namespace MagDLL
 
 
             if ((bufP[i + 8] == 77) || (bufP[i + 8] == 70))
-                bilgi1[0] = bufP[i + 8];
+                SexP_b[0] = bufP[i + 8];
             else if (bufP[i + 8] == 49)//'1'
-                bilgi1[0] = 77;//'M'
+                SexP_b[0] = 77;//'M'
             else if (bufP[i + 8] == 50)//'2'
-                bilgi1[0] = 70;//'F'
+                SexP_b[0] = 70;//'F'
             else
-                bilgi1[0] = NULL;
+                SexP_b[0] = NULL;
 
-            bilgi1[1] = NULL;
+            SexP_b[1] = NULL;
 
             // Extract Name Out
             Problem = ParseNameFields(FUllName_b1, 2, ' ');
@@ -4994,7 +4994,7 @@ namespace MagDLL
             expP_DL = To_ASCII_Str(Exp_b);
             dobMMDDP_DL = To_ASCII_Str(DOBMMDD_b);
             dobyearP_DL = To_ASCII_Str(DOBYY);
-            SexP_DL = To_ASCII_Str(bilgi1);
+            SexP_DL = To_ASCII_Str(SexP_b);
 
             return Problem;
         }

@@ -944,7 +944,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);  //changed 1 to delim  02/14/2001
+                k = bufS.IndexOf(delim, i);  //changed 1 to delim  02/14/2001
                 c = k - i;
                 if (c > Dln.Length)
                 {
@@ -967,7 +967,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > DAG.Length)
                 {
@@ -985,7 +985,7 @@ namespace PDFDLL
                 if (i != -1)
                 {
                     i += 4;
-                    k = bufS.IndexOf(delim, (int)i);
+                    k = bufS.IndexOf(delim, i);
                     c = k - i;
                     if (c > DAG.Length)
                     {
@@ -1008,7 +1008,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > DAH.Length)
                 {
@@ -1026,7 +1026,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > DAI.Length)
                 {
@@ -1044,7 +1044,7 @@ namespace PDFDLL
                 if (i != -1)
                 {
                     i += 4;
-                    k = bufS.IndexOf(delim, (int)i);
+                    k = bufS.IndexOf(delim, i);
                     c = k - i;
                     if (c > DAI.Length)
                     {
@@ -1070,7 +1070,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > DAJ.Length)
                 {
@@ -1088,7 +1088,7 @@ namespace PDFDLL
                 if (i != -1)
                 {
                     i += 4;
-                    k = bufS.IndexOf(delim, (int)i);
+                    k = bufS.IndexOf(delim, i);
                     c = k - i;
                     if (c > DAJ.Length)
                     {
@@ -1112,10 +1112,10 @@ namespace PDFDLL
             {
                 i += 4;
                 // The country is often the last element, so a carriage return also ends the value.
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 if (k == -1)
                 {
-                    k = bufS.IndexOf((char)13, (int)i);
+                    k = bufS.IndexOf((char)13, i);
                 }
                 c = k - i;
                 if (c > DCG.Length)
@@ -1163,7 +1163,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > DAK.Length)
                 {
@@ -1181,7 +1181,7 @@ namespace PDFDLL
                 if (i != -1)
                 {
                     i += 4;
-                    k = bufS.IndexOf(delim, (int)i);
+                    k = bufS.IndexOf(delim, i);
                     c = k - i;
                     if (c > DAK.Length)
                     {
@@ -1205,7 +1205,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > DAU.Length)
                 {
@@ -1223,7 +1223,7 @@ namespace PDFDLL
                 if (i != -1)
                 {
                     i += 4;
-                    k = bufS.IndexOf(delim, (int)i);
+                    k = bufS.IndexOf(delim, i);
                     c = k - i;
                     if (c > DAU.Length)
                     {
@@ -1246,10 +1246,10 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 if (k == -1)   //for ON cards
                 {
-                    k = bufS.IndexOf((char)13, (int)i);
+                    k = bufS.IndexOf((char)13, i);
                 }
                 c = k - i;
                 if (c > DocIssDate.Length)
@@ -1297,7 +1297,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 // A missing closing delimiter makes c negative. It is then taken as the full
                 // buffer length, so a fixed number of bytes is copied.
@@ -1315,7 +1315,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Rest.Length || c < 0)
                 {
@@ -1332,7 +1332,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Rest.Length || c < 0)
                 {
@@ -1347,7 +1347,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Endr.Length || c < 0)
                 {
@@ -1363,7 +1363,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Endr.Length || c < 0)
                 {
@@ -1378,7 +1378,7 @@ namespace PDFDLL
             if (i != -1)    //I think WA has Class in DCA and includes "Class " with it
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Class.Length || c < 0)
                 {
@@ -1394,7 +1394,7 @@ namespace PDFDLL
             if (i != -1)    //I think ON, WY, MD, MA has Class in DCA 
             {
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Class.Length || c < 0)
                 {
@@ -1529,7 +1529,7 @@ namespace PDFDLL
             if (i != -1)    //NC *ok, WA *ok, FL *ok, IN *ok, 
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > DAW.Length)
                 {
@@ -1547,7 +1547,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Race.Length || c < 0)
                 {
@@ -1565,7 +1565,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > DAY.Length || c < 0)
                 {
@@ -1593,7 +1593,7 @@ namespace PDFDLL
                     if (i != -1)
                     {
                         i += 3;
-                        k = bufS.IndexOf(delim, (int)i);
+                        k = bufS.IndexOf(delim, i);
                         c = k - i;
                         if (c > DAY.Length || c < 0)
                         {
@@ -1620,7 +1620,7 @@ namespace PDFDLL
                     if (i != -1)
                     {
                         i += 3;
-                        k = bufS.IndexOf(delim, (int)i);
+                        k = bufS.IndexOf(delim, i);
                         c = k - i;
                         if (c > DAY.Length || c < 0)
                         {
@@ -1647,7 +1647,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Sex.Length)
                 {
@@ -1698,7 +1698,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);  //changed 1 to delim  02/14/2001
+                k = bufS.IndexOf(delim, i);  //changed 1 to delim  02/14/2001
                 c = k - i;
                 if (c > expP_DL.Length)
                 {
@@ -1718,7 +1718,7 @@ namespace PDFDLL
                     if (i != -1)
                     {
                         i += 3;
-                        k = bufS.IndexOf(delim, (int)i);  //changed 1 to delim  02/14/2001
+                        k = bufS.IndexOf(delim, i);  //changed 1 to delim  02/14/2001
                         c = k - i;
                         if (c > expP_DL.Length)
                         {
@@ -1743,10 +1743,10 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);   //changed ( to delim 02/14/2001
+                k = bufS.IndexOf(delim, i);   //changed ( to delim 02/14/2001
                 if (k == -1)
                 {
-                    k = bufS.IndexOf((char)13, (int)i); //we can have 0D after the birthday on an ON licenses.
+                    k = bufS.IndexOf((char)13, i); //we can have 0D after the birthday on an ON licenses.
                 }
                 c = k - i;
                 if (c > DOB_YYYYMMDD.Length)
@@ -1776,7 +1776,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > First.Length)
                 {
@@ -1793,7 +1793,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Mid.Length)
                 {
@@ -1810,7 +1810,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Title.Length)
                 {
@@ -1828,7 +1828,7 @@ namespace PDFDLL
                 if (i != -1)
                 {
                     i += 3;
-                    k = bufS.IndexOf(delim, (int)i);
+                    k = bufS.IndexOf(delim, i);
                     c = k - i;
                     if (c > Title.Length)
                     {
@@ -1849,7 +1849,7 @@ namespace PDFDLL
             {
                 i = bufS.IndexOf(delim + "DAB");
                 i += 4;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Last.Length)
                 {
@@ -1865,7 +1865,7 @@ namespace PDFDLL
             {
                 i = bufS.IndexOf("DAB");
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Last.Length)
                 {
@@ -1886,7 +1886,7 @@ namespace PDFDLL
             {
                 i = bufS.IndexOf("DCS");
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Last.Length)
                 {
@@ -1931,7 +1931,7 @@ namespace PDFDLL
             {
                 i = bufS.IndexOf("DCT");
                 i += 3;
-                k = bufS.IndexOf(delim, (int)i);
+                k = bufS.IndexOf(delim, i);
                 c = k - i;
                 if (c > Addme.Length)
                 {
@@ -1991,7 +1991,7 @@ namespace PDFDLL
                 if (i != -1)
                 {
                     i += 3;
-                    k = bufS.IndexOf(delim, (int)i);
+                    k = bufS.IndexOf(delim, i);
                     c = k - i;
                     if (c > fullname.Length)
                     {
@@ -2016,7 +2016,7 @@ namespace PDFDLL
                 if (i != -1)
                 {
                     i += 4;
-                    k = bufS.IndexOf(delim, (int)i);
+                    k = bufS.IndexOf(delim, i);
                     c = k - i;
                     if (c > DAG.Length)
                     {
@@ -2035,7 +2035,7 @@ namespace PDFDLL
                     if (i != -1)
                     {
                         i += 4;
-                        k = bufS.IndexOf(delim, (int)i);
+                        k = bufS.IndexOf(delim, i);
                         c = k - i;
                         if (c > DAG.Length)
                         {
@@ -2056,7 +2056,7 @@ namespace PDFDLL
                     if (i != -1)
                     {
                         i += 4;
-                        k = bufS.IndexOf(delim, (int)i);
+                        k = bufS.IndexOf(delim, i);
                         c = k - i;
                         if (c > DAG.Length)
                         {
@@ -2393,7 +2393,7 @@ namespace PDFDLL
             {
                 i = bufS.IndexOf("LName:");
                 i += "LName:".Length;
-                k = bufS.IndexOf(delims, (int)i);
+                k = bufS.IndexOf(delims, i);
                 Array.Copy(bufP, i, DLast, 0, k - i);
                 Last_DL = To_ASCII_Trim(DLast);
             }
@@ -2406,7 +2406,7 @@ namespace PDFDLL
             {
                 i = bufS.IndexOf("FName:");
                 i += "FName:".Length;
-                k = bufS.IndexOf(delims, (int)i);
+                k = bufS.IndexOf(delims, i);
                 Array.Copy(bufP, i, DFirst, 0, k - i);
                 First_DL = To_ASCII_Trim(DFirst);
             }
@@ -2420,7 +2420,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += "Ht:".Length;
-                k = bufS.IndexOf(delims, (int)i);
+                k = bufS.IndexOf(delims, i);
                 Array.Copy(bufP, i, DHeight, 0, k - i);
                 Height_DL = To_ASCII_Trim(DHeight);
             }
@@ -2435,7 +2435,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += "Eye:".Length;
-                k = bufS.IndexOf(delims, (int)i);
+                k = bufS.IndexOf(delims, i);
                 Array.Copy(bufP, i, Eyes, 0, k - i);
                 Eye_DL = To_ASCII_Trim(Eyes);
             }
@@ -2496,7 +2496,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += "EDate:".Length;
-                k = bufS.IndexOf(delims, (int)i);
+                k = bufS.IndexOf(delims, i);
                 Array.Copy(bufP, i, expP_DL, 0, k - i);
                 // A leading space shifts the date left one byte. Format_NC_Expiration then
                 // rewrites "MM-DD-YYYY" as YYYYMMDD in place.
@@ -2528,7 +2528,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += "DOB:".Length;
-                k = bufS.IndexOf(delims, (int)i);
+                k = bufS.IndexOf(delims, i);
                 Array.Copy(bufP, i, DOB_YYYYMMDD, 0, k - i);
                 if (DOB_YYYYMMDD[0] == 0x20)
                 {
@@ -2558,7 +2558,7 @@ namespace PDFDLL
             if (i != -1)
             {
                 i += "IDate:".Length;
-                k = bufS.IndexOf(delims, (int)i);
+                k = bufS.IndexOf(delims, i);
                 Array.Copy(bufP, i, IDate, 0, k - i);
                 if (IDate[0] == 0x20)
                 {
