@@ -79,7 +79,7 @@ namespace IDWedgePro
         private bool SerialConnected;
         internal bool newScanForWCF;
         private string _imageName = "";
-        private Image CroppedImage1;
+        private Image CroppedImage;
         private WebServiceHost serviceHost;
         private readonly List<byte> serialBuffer = new List<byte>();
         // How long the simulator waits, in milliseconds, for the user to focus the target window.

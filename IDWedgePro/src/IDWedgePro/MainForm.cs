@@ -238,7 +238,7 @@ namespace IDWedgePro
             using (System.Drawing.Graphics graphics = this.picImage.CreateGraphics()) { graphics.Clear(System.Drawing.Color.White); }
             this.picImage.Image = null;
             this.picImage2.Image = null;
-            this.CroppedImage1 = null;
+            this.CroppedImage = null;
             using (System.Drawing.Graphics graphics = this.picImageFace.CreateGraphics()) { graphics.Clear(System.Drawing.Color.White); }
             this.picImageFace.Image = null;
             // Parsed fields are replaced with a new empty dictionary, not null. The writers below
